@@ -29,8 +29,8 @@ public class audiomanager : MonoBehaviour
                 audiosrc.PlayOneShot(hammer);
                 break;
             case "fullgame":
-                audiosrc.Play();
                 audiosrc.clip = fullgame;
+                audiosrc.Play();
                 break;
             case "stop":
                 audiosrc.Stop();
