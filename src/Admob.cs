@@ -26,7 +26,8 @@ public class Admob : MonoBehaviour {
 	}
 
 	private void OnEnable () {
-       
+        // Start calls this again, so the earlier subscription goes first.
+        OnDisable ();
         FyberCallback.AdAvailable += OnAdAvailable;
         FyberCallback.AdNotAvailable += OnAdNotAvailable;
         FyberCallback.RequestFail += OnRequestFail;

@@ -119,12 +119,14 @@ public class EvlaRixPromoBanner : MonoBehaviour
 		Debug.Log(www.texture.name + ":" + www.url);
 		
 		Texture2D temp = null;
-		if (!fbImageTexture.TryGetValue(gId, out temp))
+		// A failed download is not cached, so a later opening loads it again.
+		if (string.IsNullOrEmpty(www.error) && !fbImageTexture.TryGetValue(gId, out temp))
 		{
 			fbImageTexture.Add(gId, www.texture);
 		}
 		transform.GetChild(0).GetChild(0).GetComponent<Image>().sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f), 100.0f);
 		redirectGameId = gId;
+		www.Dispose();
     }
 
 	public void onGoToGame()

@@ -234,7 +234,9 @@ namespace UnityEngine
         AsyncOperation operation;
         public WWW(string url) { this.url = url; request = Networking.UnityWebRequest.Get(url); operation = request.SendWebRequest(); }
         public bool isDone { get { return operation.isDone; } }
-        public Texture2D texture { get { return new Texture2D(request.downloadHandler.data); } }
+        public string error { get { return request.error; } }
+        public Texture2D texture { get { return new Texture2D(request.downloadHandler.data ?? new byte[0]); } }
+        public void Dispose() { request.Dispose(); }
     }
 }
 

@@ -148,6 +148,7 @@ public class JobTests
         var promo = Scene.Promo();
         var panel = promo.transform.GetChild(0).GetComponent<Animator>();
         var banner = panel.transform.GetChild(0).GetComponent<Image>();
+        var (stub, dead) = (HttpClient.DefaultProxy, new WebProxy("http://127.0.0.1:1"));
         int Configs() => Scene.server.requests.Count(path => path.EndsWith("config.json"));
 
         Application.internetReachability = NetworkReachability.NotReachable;
@@ -162,15 +163,23 @@ public class JobTests
         Assert.Equal(0, Configs());
 
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:1");
+        HttpClient.DefaultProxy = dead;
         promo.startPopup();
         Scene.Until(() => !promo.gameObject.active);
         Assert.False(promo.gameObject.active);
         promo.onGoToGame();
         Assert.Equal("https://play.google.com/store/apps/dev?id=DEVELOPER_ID", Application.openedURL);
 
-        HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + Scene.server.port);
-        for (int opening = 0; opening < 2; opening++)
+        HttpClient.DefaultProxy = stub;
+        promo.startPopup();
+        Scene.Until(() => Configs() == 1);
+        HttpClient.DefaultProxy = dead;
+        Scene.Until(() => banner.sprite != null);
+        Assert.Equal(0, banner.sprite.texture.width);
+        promo.closepopup();
+        Scene.Frames(32);
+        HttpClient.DefaultProxy = stub;
+        for (int opening = 0; opening < 8; opening++)
         {
             banner.sprite = null;
             promo.startPopup();
@@ -230,5 +239,9 @@ public class JobTests
         Assert.False(ads.isRewardVideoAvailable());
         ads.showRewardVideo();
         Assert.Equal((1, 1), (completed, closed));
+        FyberCallback.hasAd = true;
+        ads.gameObject.SetActive(false);
+        ads.RequestRewardVideo();
+        Assert.False(ads.isRewardVideoAvailable());
     }
 }
