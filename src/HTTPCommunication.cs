@@ -43,8 +43,6 @@ public class HTTPCommunication : EventManager
                 eData.type = "SUCCESS";
                 eData.data = www.downloadHandler.text;
                 Debug.Log(www.downloadHandler.text);
-                // Or retrieve results as binary data
-                byte[] results = www.downloadHandler.data;
             }
 
             // Fires once per request, failed or not, and only after the request has finished.
